@@ -195,6 +195,11 @@ namespace AMVComplex2
                     this.currentTask = this.tasksQueue.Dequeue();
                 } while (this.currentTask.State != TaskState.Waiting && this.tasksQueue.Count > 0);
 
+                if (this.currentTask.State != TaskState.Waiting)
+                {
+                    this.currentTask = null;
+                }
+
                 if (this.currentTask != null)
                 {
                     this.currentTask.Start();

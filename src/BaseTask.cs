@@ -145,7 +145,7 @@ namespace AMVComplex2
             CountPass = 1;
             CurrentPass = 0;
             StartFFmpeg("-y -c:v libx264 -c:a libvo_aacenc", outputFile);
-            State = CheckFile(outputFile) ? TaskState.Completed : TaskState.Error;
+            State = CheckFile(outputFile) ? TaskState.Finished : TaskState.Error;
 
             InvokeTaskFinished(this);
         }

@@ -35,7 +35,7 @@ namespace AMVComplex2
             }
 
             if (State != TaskState.Error)
-                State = CheckFile(outputFile) ? TaskState.Completed : TaskState.Error;
+                State = CheckFile(outputFile) ? TaskState.Finished : TaskState.Error;
 
             InvokeTaskFinished(this);
         }

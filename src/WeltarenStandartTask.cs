@@ -25,7 +25,7 @@ namespace AMVComplex2
             DoConvert(outputFile);
 
             if (State != TaskState.Error)
-                State = CheckFile(outputFile) ? TaskState.Completed : TaskState.Error;
+                State = CheckFile(outputFile) ? TaskState.Finished : TaskState.Error;
 
             InvokeTaskFinished(this);
         }
