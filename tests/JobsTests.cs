@@ -109,6 +109,8 @@ namespace AMVComplex2.Tests
             this.Drop(form, new DataObject(DataFormats.Text, second));
             Assert.Equal(new[] { "first.mp4", "second.mp4" }, this.Tasks(form).Select(task => task.FileName));
 
+            // A form closed by an earlier test may still poll tools/arguments once, within a second.
+            Thread.Sleep(1100);
             // What a second start of the program writes for the running one.
             File.WriteAllLines(Paths.Arguments, new[] { missing, third }, Encoding.UTF8);
             this.WaitFor(() => this.Tasks(form).Count == 3, 10);
