@@ -81,7 +81,6 @@ namespace AMVComplex2
                 this.task.Kill();
             }
 
-            this.timerUpdate.Stop();
             this.Parent.Controls.Remove(this);
             this.Dispose();
         }
