@@ -283,7 +283,7 @@ namespace AMVComplex2
 
         private string ClampFramerate(float frameRate)
         {
-            string newFramerate = String.Format("{0}", frameRate);
+            string newFramerate = String.Format(CultureInfo.InvariantCulture, "{0}", frameRate);
             if (frameRate > 30.0f)
             {
                 double[] rates = { 30, 29.97, 25, 24, 23.976 };
@@ -389,11 +389,18 @@ namespace AMVComplex2
                     if (data.Contains("SSIM Mean Y:"))
                     {
                         // Reads the dB value between '(' and "db)" on the encoder's SSIM summary
-                        // line. Without "db)" the Substring throws on the reading thread.
-                        var sep = data.IndexOf("(", StringComparison.InvariantCulture);
-                        var sepEnd = data.IndexOf("db)", sep, StringComparison.InvariantCulture);
-                        var val = data.Substring(sep + 1, sepEnd - sep - 1);
-                        this.SsimDb = float.Parse(val, CultureInfo.InvariantCulture);
+                        // line. A line that does not parse is logged and SsimDb keeps its value.
+                        try
+                        {
+                            var sep = data.IndexOf("(", StringComparison.InvariantCulture);
+                            var sepEnd = data.IndexOf("db)", sep, StringComparison.InvariantCulture);
+                            var val = data.Substring(sep + 1, sepEnd - sep - 1);
+                            this.SsimDb = float.Parse(val, CultureInfo.InvariantCulture);
+                        }
+                        catch (Exception e)
+                        {
+                            log.AppendLine(e.Message);
+                        }
                     }
                 }
             }

@@ -123,9 +123,9 @@ namespace AMVComplex2
         public static string GetNewMp4File(string filePath, string postfix)
         {             
             var directory = Path.GetDirectoryName(filePath);
-            // Ensures one trailing separator. A null directory, as for a root path, is left out
-            // and gives a bare file name.
-            if (directory != null && directory[directory.Length - 1] != Path.DirectorySeparatorChar)
+            // Ensures one trailing separator. A null directory, as for a root path, or an empty one,
+            // as for a bare file name, is left out and gives a bare file name.
+            if (!string.IsNullOrEmpty(directory) && directory[directory.Length - 1] != Path.DirectorySeparatorChar)
             {
                 directory += Path.DirectorySeparatorChar;
             }
