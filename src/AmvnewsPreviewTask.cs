@@ -33,7 +33,7 @@ namespace AMVComplex2
         {
             // Имя получившегося файла
             var outputFile = Paths.GetNewMp4File(FilePath, "_preview");
-            FileOtputPath = outputFile;
+            FileOutputPath = outputFile;
 
             State = TaskState.InProcess;
 

@@ -38,7 +38,7 @@ namespace AMVComplex2
         {
             // Имя получившегося файла
             var outputFile = Paths.GetNewMp4File(FilePath, "_full");
-            FileOtputPath = outputFile;
+            FileOutputPath = outputFile;
 
             State = TaskState.InProcess;
 

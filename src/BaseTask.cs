@@ -69,7 +69,7 @@ namespace AMVComplex2
             get { return FilePath; }
         }
 
-        public string FileOtputPath { get; protected set; }
+        public string FileOutputPath { get; protected set; }
         public virtual string Description
         {
             get { return "base"; }
@@ -120,7 +120,7 @@ namespace AMVComplex2
                     }
 
                     // A partial output would pass CheckFile later, so it is removed.
-                    if (File.Exists(FileOtputPath)) File.Delete(FileOtputPath);
+                    if (File.Exists(FileOutputPath)) File.Delete(FileOutputPath);
                 }
             }
             catch (Exception e)
@@ -137,7 +137,7 @@ namespace AMVComplex2
         protected virtual void Convert()
         {
             var outputFile = Paths.GetNewMp4File(FilePath, "_base");
-            FileOtputPath = outputFile;
+            FileOutputPath = outputFile;
 
             State = TaskState.InProcess;
             StartFFmpegInfo();

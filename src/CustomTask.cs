@@ -21,7 +21,7 @@ namespace AMVComplex2
         protected override void Convert()
         {
             var outputFile = Paths.GetNewMp4File(FilePath, "_custom");
-            this.FileOtputPath = outputFile;
+            this.FileOutputPath = outputFile;
 
             LoadCustomSettings();
            

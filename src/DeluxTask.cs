@@ -30,7 +30,7 @@ namespace AMVComplex2
             // Имя получившегося файла
             var outputFile = Paths.GetNewMp4File(FilePath, "_deluxe");
             // Set before encoding so the output path is known even if the task fails.
-            FileOtputPath = outputFile;
+            FileOutputPath = outputFile;
 
             State = TaskState.InProcess;
 

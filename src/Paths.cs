@@ -9,7 +9,7 @@ namespace AMVComplex2
         /// <summary>
         /// An empty string marks "not yet resolved". The architecture is checked once per process.
         /// </summary>
-        private static string cashedToolFFmpeg = string.Empty;
+        private static string cachedToolFFmpeg = string.Empty;
 
         /// <summary>
         /// Путь к утилите ffmpeg.
@@ -18,22 +18,22 @@ namespace AMVComplex2
         {
             get
             {
-                if( cashedToolFFmpeg == string.Empty)
+                if( cachedToolFFmpeg == string.Empty)
                 {
                     // PROCESSOR_ARCHITEW6432 is set when a 32-bit process runs on 64-bit Windows,
                     // so both variables are checked.
                     if (Environment.GetEnvironmentVariable("PROCESSOR_ARCHITECTURE", EnvironmentVariableTarget.Machine) == "AMD64"
                     || Environment.GetEnvironmentVariable("PROCESSOR_ARCHITEW6432", EnvironmentVariableTarget.Machine) == "AMD64")// Получаем информацию об архитектуре процессора
                     {
-                        cashedToolFFmpeg = ToolFFmpeg64;
+                        cachedToolFFmpeg = ToolFFmpeg64;
                     }
                     else
                     {
-                        cashedToolFFmpeg = ToolFFmpeg32;
+                        cachedToolFFmpeg = ToolFFmpeg32;
                     }
                 }
               
-                return cashedToolFFmpeg;
+                return cachedToolFFmpeg;
             }
         }
 

@@ -53,9 +53,9 @@ namespace AMVComplex2
                     // arguments file, for the running copy to read.
                     if (args.Length > 1)
                     {
-                        var argsWitoutFirst = new string[args.Length - 1];
-                        Array.Copy(args, 1, argsWitoutFirst, 0, args.Length - 1);
-                        File.WriteAllLines(Paths.Arguments, argsWitoutFirst, Encoding.UTF8);
+                        var argsWithoutFirst = new string[args.Length - 1];
+                        Array.Copy(args, 1, argsWithoutFirst, 0, args.Length - 1);
+                        File.WriteAllLines(Paths.Arguments, argsWithoutFirst, Encoding.UTF8);
                     }
                 }
             }

@@ -18,7 +18,7 @@ namespace AMVComplex2
         protected override void Convert()
         {
             var outputFile = Paths.GetNewMp4File(FilePath, "_full");
-            FileOtputPath = outputFile;
+            FileOutputPath = outputFile;
 
             State = TaskState.InProcess;
             StartFFmpegInfo();

@@ -141,7 +141,7 @@ namespace AMVComplex2.Tests
             }, 60);
             Assert.Equal(TaskState.Finished, tasks[0].State);
             Assert.Equal(TaskState.Error, tasks[2].State);
-            Assert.Null(tasks[2].FileOtputPath);
+            Assert.Null(tasks[2].FileOutputPath);
             Assert.False(File.Exists(Path.Combine(this.folder, "c_deluxe.mp4")));
             string log = File.ReadAllText(Paths.LogFile);
             Assert.Contains("a_deluxe.mp4", log);
@@ -202,7 +202,7 @@ namespace AMVComplex2.Tests
             File.WriteAllText(Paths.CustomPreset, "2\n-y -t 0 -an\n-y -an\n");
             task = this.Encode("3", clip, 1)[0];
             Assert.Equal(TaskState.Error, task.State);
-            Assert.False(File.Exists(task.FileOtputPath));
+            Assert.False(File.Exists(task.FileOutputPath));
             Assert.DoesNotContain("-y -an ", task.Log);
         }
 
