@@ -241,17 +241,15 @@ namespace AMVComplex2
                 // get VideoSize
                 if (e.Data != null && e.Data.Length > 5 && e.Data.Contains("Video:"))
                 {
-                    var srtArray = e.Data.Split(',');
+                    var fields = e.Data.Split(',');
                     // The size is searched only in fields 2 and 3 of a comma-split "Video:" line.
                     // A field such as " 1280x720 [SAR 1:1 DAR 16:9]" yields 1280 and 720 from the
                     // first token.
-                    for (int i = 2; i < srtArray.Length && i < 4; i++)
+                    for (int i = 2; i < fields.Length && i < 4; i++)
                     {
-                        if (srtArray[i].Contains("x"))
+                        if (fields[i].Contains("x"))
                         {
-                            string str1 = srtArray[i].Trim();
-                            var str2 = str1.Split(' ');
-                            var size = str2[0].Split('x');
+                            var size = fields[i].Trim().Split(' ')[0].Split('x');
                             this.VideoSize.Width = int.Parse(size[0]);
                             this.VideoSize.Height = int.Parse(size[1]);
                         }
@@ -260,20 +258,18 @@ namespace AMVComplex2
                     // Takes the first field from index 3 on that has "fps" or "tbr", e.g. " 23.98
                     // fps" gives 23.98. Parsing uses the invariant culture so "." works under any
                     // locale.
-                    for (int i = 3; i < srtArray.Length; i++)
+                    for (int i = 3; i < fields.Length; i++)
                     {
-                        if (srtArray[i].Contains("fps") || srtArray[i].Contains("tbr"))
+                        if (fields[i].Contains("fps") || fields[i].Contains("tbr"))
                         {
-                            var str1 = srtArray[i].Trim();
-                            var str2 = str1.Split(' ');
-                            this.FrameRate = float.Parse(str2[0], CultureInfo.InvariantCulture);
+                            this.FrameRate = float.Parse(fields[i].Trim().Split(' ')[0], CultureInfo.InvariantCulture);
                             this.FrameRateClamped = ClampFramerate(FrameRate);
                             break;
                         }
                     }
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 // A parse failure falls back to 1280x720, which selects the BT.709 branch in
                 // WeltarenStandartTask. FrameRate keeps its previous value.
@@ -287,7 +283,7 @@ namespace AMVComplex2
             if (frameRate > 30.0f)
             {
                 double[] rates = { 30, 29.97, 25, 24, 23.976 };
-                string[] ws_rates = { "30", "29.970", "25", "24", "23.976" };
+                string[] rateTexts = { "30", "29.970", "25", "24", "23.976" };
 
                 // Starts the search at the rate itself, so any candidate with a smaller offset
                 // wins.
@@ -306,7 +302,7 @@ namespace AMVComplex2
                     }
                 }
 
-                newFramerate = ws_rates[index];
+                newFramerate = rateTexts[index];
             }
 
             return newFramerate;
@@ -329,7 +325,7 @@ namespace AMVComplex2
                     int mill = int.Parse(e.Data.Substring(sep + 11, 2));
 
                     /*total sec*/
-                    TotalTime = (float)sec + (min + hours * 60) * 60 + mill * 0.01f;
+                    TotalTime = sec + (min + hours * 60) * 60 + mill * 0.01f;
                 }
             }
             catch (Exception)
@@ -364,7 +360,7 @@ namespace AMVComplex2
                         int min = int.Parse(data.Substring(sep + 8, 2));
                         int sec = int.Parse(data.Substring(sep + 11, 2));
                         int mill = int.Parse(data.Substring(sep + 14, 2));
-                        float totalSec = (float)sec + (min + hours * 60) * 60 + mill * 0.01f;
+                        float totalSec = sec + (min + hours * 60) * 60 + mill * 0.01f;
 
                         // Percent of the current pass. Overall progress scales it into the pass's
                         // slot. For example, pass 1 of 3 at 50% gives 33.3 + 16.7 = 50.
