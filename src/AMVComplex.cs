@@ -94,7 +94,7 @@ namespace AMVComplex2
                     // Amvnews.
                     int value = int.Parse(text);
                     value = Math.Max(0, value);
-                    value = Math.Min(3, value);
+                    value = Math.Min((int)CodingSettings.Custom, value);
                     this.currentSettings = (CodingSettings)value;
                 }
                 catch

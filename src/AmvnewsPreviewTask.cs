@@ -112,7 +112,7 @@ namespace AMVComplex2
             // The final pass (pass=2) is the only one that adds audio. It also drops SSIM
             // measurement.
             var arguments3 = Preset + Bt601Preset
-                        + " -c:a libvo_aacenc -b:a 64k " + frameRateArgs
+                        + AudioPreset + frameRateArgs
                         + " -x264opts ref=6:qcomp=1:aq-mode=2:pass=2"
                         + " -b:v {0}k";
 
